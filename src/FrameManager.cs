@@ -1,0 +1,85 @@
+using UnityEngine;
+
+public class FrameManager : MonoBehaviour {
+    private static FrameManager inst;
+    public bool delayRun = false;
+    public bool Https = false;
+    public bool Music = false;
+    public bool LocalData = false;
+    public bool ScenceLoader = false;
+    public bool Multilingual = false;
+    bool quit = false;
+    /// <summary>
+    /// The first instance survives scene loads. A duplicate removes only itself, or its whole
+    /// object if that holds no other script. AddComponents runs either way.
+    /// </summary>
+    private void Awake() {
+        if (inst == null) {
+            inst = this;
+            DontDestroyOnLoad(gameObject);
+        }
+        else {
+            var gos = GetComponents<MonoBehaviour>();
+            if (gos.Length > 1) {
+                Destroy(this);
+            }
+            else {
+                Destroy(gameObject);
+            }
+        }
+        AddComponents(gameObject);
+    }
+    private void Start() {
+        
+    }
+    /// <summary>
+    /// Unless the app is quitting, rebuild on a new object, carrying over only delayRun, Music,
+    /// LocalData and ScenceLoader.
+    /// </summary>
+    private void OnDestroy() {
+        if (!quit) {
+            GameObject go = new GameObject("Frame");
+            inst = null;
+            var com = go.AddComponent<FrameManager>();
+            com.delayRun = delayRun;
+            com.Music = Music;
+            com.LocalData = LocalData;
+            com.ScenceLoader = ScenceLoader;
+        }
+        
+    }
+    /// <summary>
+    /// Registry entries are cleared first so each new manager registers instead of destroying
+    /// itself as a duplicate.
+    /// </summary>
+    void AddComponents(GameObject go) {
+       
+        if (delayRun) {
+            Delay.inst = null;
+            go.AddComponent<Delay>();
+        }
+        if (Https) {
+            Http.inst = null;
+            go.AddComponent<Http>();
+        }
+        if (Music) {
+            FrameBaseManager.RemoveComponent<FrameMusicManager>();
+            go.AddComponent<FrameMusicManager>();
+        }
+        if (LocalData) {
+            FrameBaseManager.RemoveComponent<FrameLocalDataManager>();
+            go.AddComponent<FrameLocalDataManager>();
+        }
+        if (ScenceLoader) {
+            FrameBaseManager.RemoveComponent<FrameScenceLoader>();
+            go.AddComponent<FrameScenceLoader>();
+        }
+        if (Multilingual) {
+            MultilingualManager.Active();
+        }
+
+    }
+    void OnApplicationQuit() {
+        quit = true;
+    }
+}

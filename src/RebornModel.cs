@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty model for the revive prompt; only a name is passed in.
+/// </summary>
+public class RebornModel : FrameBaseModel
+{
+}

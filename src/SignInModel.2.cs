@@ -1,0 +1,7 @@
+/// <summary>
+/// Holds no data; the sign-in viewer writes DataManager directly.
+/// </summary>
+public class SignInModel : FrameBaseModel
+{
+
+}
