@@ -86,7 +86,7 @@ public class DataManager : MonoBehaviour
 
         // A missing save creates a fresh PlayerData. It is written back immediately either way, so
         // a save always exists after Awake.
-        if (!FrameLocalDataManager.GetValue<PlayerData>("playerData", out playerData))
+        if (!FrameLocalDataManager.GetValue<PlayerData>("playerData", ref playerData))
         {
             playerData = new PlayerData();
         }

@@ -1,7 +1,0 @@
-/// <summary>
-/// Holds no data; the sign-in viewer writes DataManager directly.
-/// </summary>
-public class SignInModel : FrameBaseModel
-{
-
-}
