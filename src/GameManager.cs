@@ -162,7 +162,7 @@ public class GameManager : MonoBehaviour
                 GOM = scence.AddComponent<GameObjectManager>();
                 GOM.SetModel(2);
                 // UI start is delayed one second after the arena scene loads.
-                Delay.DelayRun(1, () =>
+                Delay.DelayRun(1f, () =>
                   {
                       UIM.GameStart(2);
                   }

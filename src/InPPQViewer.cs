@@ -21,7 +21,7 @@ public class InPPQViewer : FrameBaseViewer {
     }
     private void Awake() {
         uis = new UIs(transform);
-        Delay.DelayRun(3, () => {
+        Delay.DelayRun(3f, () => {
             uis.guide.gameObject.SetActive(false);
         });
     }

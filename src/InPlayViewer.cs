@@ -25,7 +25,7 @@ public class InPlayViewer : FrameBaseViewer {
     private void Awake() {
         uis = new UIs(transform);
         // The guide is hidden three seconds after the view wakes.
-        Delay.DelayRun(3, () => {
+        Delay.DelayRun(3f, () => {
             uis.guide.gameObject.SetActive(false);
         });
     }
