@@ -189,7 +189,7 @@ public class GameManager : MonoBehaviour
                 // A promotion chains straight into the arena. The result screen is closed once the
                 // loader reports a level change after five seconds.
                 GameStart(2);
-                Delay.DelayRun(5, () =>
+                Delay.DelayRun(5f, () =>
                 {
                     if (FrameScenceLoader.ChangeLevel())
                         UIM.ResultDispose();
