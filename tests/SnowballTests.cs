@@ -296,9 +296,8 @@ public class NpcTests : MatchTest
             other.transform.position = Me.transform.position + new Vector3(MaxZ * 0.9f, 0, 0);
             other.GameStop(true);
         }
-        npc.lv = 1;
+        npc.lv = 0;
         npc.transform.position = Me.transform.position + new Vector3(0, 0, 0.5f);
-        Me.GetComponent<player>().Growth(1);
         Wait(0.6f);
         Assert.Equal(Vector3.forward, npc.direction);
 

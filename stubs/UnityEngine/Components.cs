@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (not Unity's code): cameras, physics, renderers, particles,
 // textures, sound, vibration and the Android bridge. Nothing renders, sounds or simulates
 // physics: these keep their fields, and the host's collide and pos commands do the physics
-// engine's part.
+// engine's part; a ray meets the colliders that a scene holds.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,9 +38,48 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool isTrigger;
+        /// <summary>Where the ray, from outside, first meets this collider, if within reach.</summary>
+        internal virtual bool Hit(Ray ray, float maxDistance) => false;
     }
-    public class BoxCollider : Collider { }
-    public class SphereCollider : Collider { }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+
+        internal override bool Hit(Ray ray, float maxDistance)
+        {
+            Vector3 o = transform.InverseTransformPoint(ray.origin) - center;
+            Vector3 d = transform.InverseTransformPoint(ray.origin + ray.direction) - center - o;
+            float[] origin = { o.x, o.y, o.z }, dir = { d.x, d.y, d.z }, half = { size.x / 2, size.y / 2, size.z / 2 };
+            float near = 0, far = maxDistance;
+            bool inside = true;
+            for (int i = 0; i < 3; i++)
+            {
+                inside &= Mathf.Abs(origin[i]) <= half[i];
+                if (Mathf.Abs(dir[i]) < 1e-9f) { if (Mathf.Abs(origin[i]) > half[i]) return false; continue; }
+                float a = (-half[i] - origin[i]) / dir[i], b = (half[i] - origin[i]) / dir[i];
+                near = Math.Max(near, Math.Min(a, b));
+                far = Math.Min(far, Math.Max(a, b));
+            }
+            return !inside && near <= far;
+        }
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center;
+        public float radius = 0.5f;
+
+        internal override bool Hit(Ray ray, float maxDistance)
+        {
+            Vector3 scale = transform.lossyScale, to = transform.TransformPoint(center) - ray.origin;
+            float r = radius * Math.Max(Math.Abs(scale.x), Math.Max(Math.Abs(scale.y), Math.Abs(scale.z)));
+            float along = Vector3.Dot(to, ray.direction), miss = to.sqrMagnitude - along * along;
+            if (to.sqrMagnitude <= r * r || along < 0 || miss > r * r) return false;
+            return along - Mathf.Sqrt(r * r - miss) <= maxDistance;
+        }
+    }
 
     public class Collision
     {
@@ -50,9 +89,19 @@ namespace UnityEngine
 
     public static class Physics
     {
-        /// <summary>Meets only what a scene holds: the layouts hold no ground, so no ray meets anything.</summary>
-        public static bool Raycast(Ray ray) => false;
-        public static bool Raycast(Ray ray, float maxDistance) => false;
+        static int frame = -1;
+        static List<Collider> colliders;
+
+        /// <summary>Meets the colliders of the active objects, not the one the ray starts inside.</summary>
+        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity)
+        {
+            if (frame != World.frame || colliders.Any(c => c == null))
+            {
+                frame = World.frame;
+                colliders = World.Active().SelectMany(g => g.GetComponents<Collider>()).ToList();
+            }
+            return colliders.Any(c => c != null && c.gameObject.activeInHierarchy && c.Hit(ray, maxDistance));
+        }
     }
 
     public class Material : Object

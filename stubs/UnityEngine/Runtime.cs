@@ -101,7 +101,7 @@ namespace UnityEngine
         }
 
         /// <summary>Loads the scene at that build index on the next frame.</summary>
-        public static void LoadLevel(int index) => SceneManagement.SceneManager.LoadSceneAsync(Host.BuildScenes[index]);
+        public static void LoadLevel(int index) => SceneManagement.SceneManager.LoadSceneAsync(Host.BuildScenes[index]).progress = 0.9f;
     }
 
     /// <summary>Kept in PlayerPrefs.txt in the data folder, written on every change.</summary>
