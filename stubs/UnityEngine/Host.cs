@@ -55,19 +55,28 @@ namespace UnityEngine
             DataPath = dataPath;
         }
 
-        /// <summary>The object at a path of names from a root, active ones first where names repeat.</summary>
+        /// <summary>
+        /// The object at a path of names from a root, active ones first where names repeat;
+        /// <c>name#n</c> takes the n-th sibling of that name.
+        /// </summary>
         public static GameObject Resolve(string path)
         {
             var parts = path.Trim().Trim('/').Split('/');
-            IEnumerable<GameObject> level = World.roots;
-            GameObject found = null;
-            foreach (var part in parts)
+            GameObject Walk(IEnumerable<GameObject> level, int depth, bool activeOnly)
             {
-                found = level.Where(g => g.name == part).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
-                if (found == null) return null;
-                level = found.transform.children.Select(c => c.gameObject);
+                string name = parts[depth];
+                int hash = name.LastIndexOf('#'), nth = 0;
+                if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth)) name = name.Substring(0, hash);
+                var matches = level.Where(g => g.name == name).Skip(Math.Max(nth - 1, 0)).Take(nth > 0 ? 1 : int.MaxValue);
+                foreach (var g in matches.ToList())
+                {
+                    if (activeOnly && !g.activeSelf) continue;
+                    var found = depth == parts.Length - 1 ? g : Walk(g.transform.children.Select(c => c.gameObject), depth + 1, activeOnly);
+                    if (found != null) return found;
+                }
+                return null;
             }
-            return found;
+            return Walk(World.roots, 0, true) ?? Walk(World.roots, 0, false);
         }
 
         /// <summary>Runs one typed command; false once the run should end.</summary>
