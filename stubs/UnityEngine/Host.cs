@@ -96,7 +96,11 @@ namespace UnityEngine
                     case "press": Input.Press(new Vector3(Number(words[1]), Number(words[2]), 0)); break;
                     case "move": Input.Move(new Vector3(Number(words[1]), Number(words[2]), 0)); break;
                     case "release": Input.Release(); break;
-                    case "collide": World.Contact(Need(words[1]), Need(words[2])); World.Frame(); break;
+                    case "collide":
+                        // A touches each of the others in the same frame (a ball wedged between two walls).
+                        foreach (var other in words.Skip(2)) World.Contact(Need(words[1]), Need(other));
+                        World.Frame();
+                        break;
                     case "pos":
                         int n = words.Length;
                         Need(string.Join(" ", words, 1, n - 4)).transform.position = new Vector3(Number(words[n - 3]), Number(words[n - 2]), Number(words[n - 1]));

@@ -214,6 +214,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             roots.Clear(); loads.Clear(); coroutines.Clear(); doomed.Clear(); contacts.Clear();
+            Debug.lines.Clear();
             frame = 0;
             time = 0;
         }
