@@ -157,7 +157,7 @@ namespace UnityEngine
             {
                 foreach (var c in go.components.ToArray())
                 {
-                    if (c is Selectable s && (!s.enabled || !s.interactable)) continue;
+                    if (c is Selectable s && !s.enabled) continue;
                     if (c is Button b) { any = true; b.onClick.Invoke(); }
                     if (c is Toggle t) { any = true; t.isOn = !t.isOn; }
                     if (c is EventTrigger trigger)

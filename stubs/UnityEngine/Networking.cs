@@ -49,7 +49,8 @@ namespace UnityEngine.Networking
 {
     internal static class Web
     {
-        internal static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseCookies = false });
+        /// <summary>No time limit of its own, as Unity's requests have none: the game's own timeouts count game time.</summary>
+        internal static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseCookies = false }) { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
         static readonly List<Task> pending = new List<Task>();
 
         internal static void Track(Task task) => pending.Add(task);

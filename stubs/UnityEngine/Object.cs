@@ -108,7 +108,6 @@ namespace UnityEngine
         [NonSerialized] internal GameObject go;
         public GameObject gameObject => go;
         public Transform transform => go.transform;
-        public string tag { get => go.tag; set => go.tag = value; }
         public override string name { get => go.name; set => go.name = value; }
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type type) => go.GetComponent(type);
@@ -202,7 +201,6 @@ namespace UnityEngine
             if (parentT == null) { World.roots.Remove(go); World.roots.Add(go); }
             else { parentT.children.Remove(this); parentT.children.Add(this); }
         }
-        public int GetSiblingIndex() => parentT == null ? World.roots.IndexOf(go) : parentT.children.IndexOf(this);
 
         public void LookAt(Transform target) => LookAt(target.position);
         public void LookAt(Vector3 worldPosition)

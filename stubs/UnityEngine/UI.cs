@@ -52,10 +52,7 @@ namespace UnityEngine.UI
 
     public class Outline : MonoBehaviour { }
 
-    public class Selectable : MonoBehaviour
-    {
-        public bool interactable = true;
-    }
+    public class Selectable : MonoBehaviour { }
 
     public class Button : Selectable
     {
@@ -81,7 +78,7 @@ namespace UnityEngine.UI
                 if (group != null)
                     foreach (Transform sibling in transform.parent)
                         if (sibling != transform && sibling.GetComponent<Toggle>() is Toggle t && t.on) others.Add(t);
-                if (!value && group != null && !group.allowSwitchOff && others.Count == 0) return;
+                if (!value && group != null && others.Count == 0) return;
                 on = value;
                 if (value) foreach (var t in others) t.isOn = false;
                 onValueChanged.Invoke(on);
@@ -89,10 +86,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ToggleGroup : MonoBehaviour
-    {
-        public bool allowSwitchOff;
-    }
+    public class ToggleGroup : MonoBehaviour { }
 
     public class InputField : Selectable
     {

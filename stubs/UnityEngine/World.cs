@@ -232,7 +232,6 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             var copy = CloneTree(source, map);
             copy.name = source.name + "(Clone)";
-            copy.activeField = source.activeField;
             foreach (var pair in map.ToArray()) if (pair.Key is Component c) CopyFields(c, (Component)pair.Value, map);
             if (parent != null) { copy.transform.parentT = parent; parent.children.Add(copy.transform); }
             else roots.Add(copy);
