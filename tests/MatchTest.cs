@@ -28,20 +28,17 @@ public abstract class MatchTest : GameTest
     protected static void Collide(Component a, Component b) => Host.Execute($"collide {PathOf(a.transform)} {PathOf(b.transform)}");
     static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
-    /// <summary>The manager keeps each ball's score in its leaderboard rows.</summary>
+    /// <summary>The manager keeps each ball's score and presence in its leaderboard rows.</summary>
+    static GameObjectManager.playerData[] Rows =>
+        (GameObjectManager.playerData[])typeof(GameObjectManager).GetField("playerdata", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameObjectManager.inst);
+
     protected static void SetMyScore(float score)
     {
-        var field = typeof(GameObjectManager).GetField("playerdata", BindingFlags.NonPublic | BindingFlags.Instance);
-        var rows = (GameObjectManager.playerData[])field.GetValue(GameObjectManager.inst);
+        var rows = Rows;
         for (int i = 0; i < rows.Length; i++) if (rows[i].isPlayer) rows[i].score = score;
     }
 
-    /// <summary>Whether the leaderboard row of that id has a ball in the scene.</summary>
-    protected static bool InScene(int id)
-    {
-        var field = typeof(GameObjectManager).GetField("playerdata", BindingFlags.NonPublic | BindingFlags.Instance);
-        return ((GameObjectManager.playerData[])field.GetValue(GameObjectManager.inst)).First(r => r.ID == id).IsInSence;
-    }
+    protected static bool InScene(int id) => Rows.First(r => r.ID == id).IsInSence;
 
     protected static float MaxZ => GameObjectManager.inst.GetMaxZ();
 
