@@ -24,7 +24,7 @@ public class ArenaTests : MatchTest
         Host.Step(2);
     }
 
-    static void KnockOff(Component ball) => Host.Execute($"pos scence/player/{ball.name} 0 -30 0");
+    static void KnockOff(Component ball) => ball.transform.position = new Vector3(0, -30, 0);
 
     [Fact]
     public void TrainingSpendsAnEntryAndPlacesTenStillBallsOnOneIsland()
@@ -180,5 +180,6 @@ public class ArenaTests : MatchTest
         Assert.Equal(100, Player.cup);
         Assert.Contains(4, Player.skins);
         Assert.DoesNotContain(5, Player.skins);
+        Assert.DoesNotContain("Exception", Log);
     }
 }

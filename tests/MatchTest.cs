@@ -25,8 +25,12 @@ public abstract class MatchTest : GameTest
         Host.Step(2);
     }
 
-    protected static void Collide(Component a, Component b) => Host.Execute($"collide {PathOf(a.transform)} {PathOf(b.transform)}");
-    static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+    /// <summary>One frame's contact, as the collide command gives (ball names may repeat, so not by path).</summary>
+    protected static void Collide(Component a, Component b)
+    {
+        World.Contact(a.gameObject, b.gameObject);
+        Host.Step(1);
+    }
 
     /// <summary>The manager keeps each ball's score and presence in its leaderboard rows.</summary>
     static GameObjectManager.playerData[] Rows =>

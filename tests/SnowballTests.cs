@@ -158,6 +158,7 @@ public class DeathTests : MatchTest
     void DieToABiggerBall(out Npc killer)
     {
         StartMatch();
+        Me.GetComponent<player>().Growth(1);
         Wait(3.5f);
         killer = Npcs[0];
         killer.lv = 3;
@@ -171,19 +172,20 @@ public class DeathTests : MatchTest
     public void VideoPaysTenCoinsAndRevivesWithThreeSecondsNothingCanEatIt()
     {
         DieToABiggerBall(out var killer);
-        var me = Me.GetComponent<player>();
-        me.Growth(1);
+        Wait(0.2f);
         Click(Reborn + "Video");
         Assert.Equal(40, Player.coin);
         Assert.True(Me.activeSelf);
-        Assert.Equal(2, me.lv);
+        Assert.Equal(2, Me.GetComponent<player>().lv);
         Wait(0.1f);
         Assert.Null(Find(Reborn));
+        Assert.True((CameraOffset - new Vector3(0, 6 * 1.3f, -5 * 1.2f)).magnitude < 1e-3f);
         Collide(Me.transform, killer);
         Assert.True(Me.activeSelf);
         Wait(3);
         Collide(Me.transform, killer);
         Assert.False(Me.activeSelf);
+        Assert.DoesNotContain("Exception", Log);
     }
 
     [Fact]
@@ -202,7 +204,6 @@ public class DeathTests : MatchTest
     {
         DieToABiggerBall(out _);
         var me = Me.GetComponent<player>();
-        me.Growth(1);
         Wait(3);
         Assert.Equal("7", Text(Reborn + "Timer"));
         Click(Reborn + "SKIP");
@@ -254,6 +255,7 @@ public class ResultTests : MatchTest
         Assert.Null(Find(Result));
         Assert.True(Shown(Hall));
         Assert.Equal("55", Text(Hall + "Text/Gold/Text"));
+        Assert.DoesNotContain("Exception", Log);
     }
 
     [Fact]
