@@ -124,7 +124,7 @@ namespace UnityEngine
     {
         private Material own;
         /// <summary>Each renderer has its own material; a copied object gets a copy of it.</summary>
-        public Material material { get => own ??= new Material(); set => own = value; }
+        public Material material => own ??= new Material();
     }
     public class MeshRenderer : Renderer { }
     public class ParticleSystemRenderer : Renderer { }
