@@ -98,6 +98,7 @@ namespace UnityEngine
                     case "release": Input.Release(); break;
                     case "collide":
                         // A touches each of the others in the same frame (a ball wedged between two walls).
+                        if (words.Length < 3) throw new ArgumentException("give two objects or more");
                         foreach (var other in words.Skip(2)) World.Contact(Need(words[1]), Need(other));
                         World.Frame();
                         break;
