@@ -11,12 +11,13 @@ public class FrameManager : MonoBehaviour {
     bool quit = false;
     /// <summary>
     /// The first instance survives scene loads. A duplicate removes only itself, or its whole
-    /// object if that holds no other script. AddComponents runs either way.
+    /// object if that holds no other script. Only the first adds the services.
     /// </summary>
     private void Awake() {
         if (inst == null) {
             inst = this;
             DontDestroyOnLoad(gameObject);
+            AddComponents(gameObject);
         }
         else {
             var gos = GetComponents<MonoBehaviour>();
@@ -27,7 +28,6 @@ public class FrameManager : MonoBehaviour {
                 Destroy(gameObject);
             }
         }
-        AddComponents(gameObject);
     }
     private void Start() {
         

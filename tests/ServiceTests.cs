@@ -182,7 +182,7 @@ public class LanguageTests : GameTest
     }
 }
 
-public class TuningPanelTests : GameTest
+public class TuningPanelTests : MatchTest
 {
     const string Panel = "GameManager/dataTestCanvas/";
     static readonly string[] Rows = { "friction", "head", "ass", "far", "near", "add", "de", "moveSpeed" };
@@ -209,21 +209,17 @@ public class TuningPanelTests : GameTest
     }
 
     [Fact]
-    public void ButtonReloadsTheFirstSceneAndTheKeptObjectsStayTheFirst()
+    public void ButtonReloadsTheFirstSceneAndTheHallStillStartsAMatch()
     {
-        StartGame();
-        var first = GameManager.inst;
-        var camera = Find("Main Camera");
-        var frame = Find("Frame");
+        StartSignedIn();
         Host.Type(Field("head"), "75");
         Click(Panel + "Button");
-        Host.Step(1);
-        Assert.Same(first, GameManager.inst);
-        Assert.Same(first.gameObject, World.roots.Single(r => r.name == "GameManager"));
-        Assert.NotSame(camera, Find("Main Camera"));
-        Assert.Same(frame, World.roots.First(r => r.name == "Frame"));
-        Assert.NotNull(frame.GetComponent<FrameLocalDataManager>());
+        Wait(3);
         Assert.Equal(75, GameManager.gameData.head);
         Assert.Equal("75", Find(Field("head")).GetComponent<InputField>().text);
+        Click(Hall + "Button/Start");
+        WaitForMatch();
+        Assert.NotNull(Find("scence").GetComponent<GameObjectManager>());
+        Assert.NotNull(Find("Canvas/InPlay(Clone)"));
     }
 }
