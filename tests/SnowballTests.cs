@@ -31,7 +31,7 @@ public class SnowballStartTests : MatchTest
 
         Wait(2);
         Assert.Equal(7, Balls.transform.childCount);
-        Assert.Equal("25   *_me*   0", Text("Canvas/InPlay(Clone)/Rank/Self/Text"));
+        Assert.Equal("25   Me   0", Text("Canvas/InPlay(Clone)/Rank/Self/Text"));
         Assert.Matches(@"^\S+   \d+$", Text("Canvas/InPlay(Clone)/Rank/First/Text"));
         Assert.InRange(int.Parse(Text("Canvas/InPlay(Clone)/Timer/Text")), 118, 120);
         Assert.False(Shown("Canvas/InPlay(Clone)/Guide"));
@@ -242,6 +242,7 @@ public class ResultTests : MatchTest
         Assert.Equal(25, content.Cast<Transform>().Count(r => r.gameObject.activeSelf));
         Assert.Equal("NO25", Text(Result + "selfRank"));
         Assert.Equal("5", content.GetChild(24).Find("Coin/Text").GetComponent<Text>().text);
+        Assert.Equal("Me", content.GetChild(content.childCount - 1).Find("Name").GetComponent<Text>().text);
         Assert.Equal("100", content.GetChild(0).Find("Coin/Text").GetComponent<Text>().text);
         Assert.StartsWith("Kills: ", content.GetChild(0).Find("KillNumber").GetComponent<Text>().text);
         Assert.Equal("Bronze", Text(Result + "Lv/Text"));
