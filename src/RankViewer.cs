@@ -24,9 +24,9 @@ public class RankViewer : FrameBaseViewer
         // Days since the publish date, as OLE Automation whole days; the listed cup counts grow
         // with it.
         int time = (int)System.DateTime.Now.ToOADate() - DataManager.inst.publishDate;
-        // k is 0 before the player is placed and -1 after; the i-- at the player's row runs one extra
-        // row for the player, so every entry is still shown below it.
-        for (int i = 0; i < DataManager.inst.rankData.Length; i++)
+        // k is 0 before the player is placed and -1 after, so the loop runs one extra row for the
+        // player.
+        for (int i = 0; i < DataManager.inst.rankData.Length + k; i++)
         {
             RectTransform rect;
             // The first three rows reuse the fixed slots and later rows clone the fourth sample.

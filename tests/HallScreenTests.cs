@@ -111,7 +111,11 @@ public class RankTests : GameTest
         Assert.Equal(Player.name, Row(9).Find("Name").GetComponent<Text>().text);
         Assert.Equal("10", Row(9).Find("Index/Text").GetComponent<Text>().text);
         Assert.Equal(("Drift", "11"), (Row(10).Find("Name").GetComponent<Text>().text, Row(10).Find("Index/Text").GetComponent<Text>().text));
-        Assert.Equal("Slush", Row(12).Find("Name").GetComponent<Text>().text);
+        var names = Find(Board + "Viewport/Content").transform.Cast<Transform>().Where(r => r.gameObject.activeSelf)
+            .Select(r => r.Find("Name").GetComponent<Text>().text).ToList();
+        Assert.Equal(DataManager.inst.rankData.Length, names.Count);
+        Assert.Equal("Hail", Row(11).Find("Name").GetComponent<Text>().text);
+        Assert.DoesNotContain("Slush", names);
         Assert.Equal("10", Text(Board + "selfInfo/Index/Text"));
         Assert.Equal("5", Text(Board + "selfInfo/Cup/Text"));
         Assert.Equal(Player.name, Text(Board + "selfInfo/Name"));
