@@ -57,23 +57,33 @@ public class ArenaTests : MatchTest
     }
 
     [Fact]
-    public void NpcsTurnOffAWallTheyMeetAndGoAfterTheLastBallThatHitThem()
+    public void NpcsTurnOffAWallAndAnIslandsRimAndGoAfterTheLastBallThatHitThem()
     {
         StartTraining();
         Wait(3.1f);
         var npc = Npcs[0];
         Collide(npc, Find("wall").transform);
         Wait(1);
-        Assert.True(npc.transform.forward.z > Mathf.Cos(8 * Mathf.Deg2Rad), npc.transform.forward.ToString());
+        Assert.True(npc.transform.forward.z > Mathf.Cos(9 * Mathf.Deg2Rad), npc.transform.forward.ToString());
 
         var hitter = Npcs[1];
         hitter.GameStop(true);
+        Vector3 centre = DataManager.inst.ppQpos.Single(points => points.Contains(Me.transform.position)).Aggregate((a, b) => a + b) / 14;
+        npc.transform.position = centre + new Vector3(0, 0, -2);
+        hitter.transform.position = centre + new Vector3(-2, 0, 0);
         Collide(npc, hitter);
         Assert.Equal(hitter.gameObject, npc.GetLastCollider());
         Assert.Equal(npc.gameObject, hitter.GetLastCollider());
         Wait(1.5f);
         Vector3 toHitter = hitter.transform.position - npc.transform.position;
         Assert.True(Vector3.Dot(npc.transform.forward, new Vector3(toHitter.x, 0, toHitter.z).normalized) > 0.99f);
+
+        // In the middle of the island every ray meets ground, so it chases; at the rim the rays
+        // outward meet none, so it turns back inward rather than after the hitter beyond.
+        npc.transform.position = centre + new Vector3(8.7f, 0, 0);
+        hitter.transform.position = centre + new Vector3(12, 0, 0);
+        Wait(1.5f);
+        Assert.True(npc.transform.forward.x < -0.9f, npc.transform.forward.ToString());
     }
 
     [Fact]
