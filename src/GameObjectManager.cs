@@ -568,7 +568,7 @@ public class GameObjectManager : MonoBehaviour
             while (true)
             {
                 //当视野内生成的NPC数量小于7时，生成N-7个角色
-                for (int i = 0; i < players.Count; i++)
+                for (int i = players.Count - 1; i >= 0; i--)
                 {
                     GameObject npc = players[i];
                     // Balls farther than maxZ from the player are recycled, which keeps about

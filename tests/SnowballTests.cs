@@ -35,6 +35,17 @@ public class SnowballStartTests : MatchTest
         Assert.Matches(@"^\S+   \d+$", Text("Canvas/InPlay(Clone)/Rank/First/Text"));
         Assert.InRange(int.Parse(Text("Canvas/InPlay(Clone)/Timer/Text")), 118, 120);
         Assert.False(Shown("Canvas/InPlay(Clone)/Guide"));
+
+        // The ten-second check recycles every ball beyond maxZ in one pass and refills to seven.
+        var far = Npcs;
+        foreach (var npc in far)
+        {
+            npc.GameStop(true);
+            npc.transform.position = Me.transform.position + new Vector3(MaxZ + 5, 0, 0);
+        }
+        Wait(10);
+        Assert.All(far, npc => Assert.True(npc == null));
+        Assert.Equal(7, Balls.transform.childCount);
     }
 
     [Fact]
