@@ -17,7 +17,7 @@ namespace UnityEngine
         public static readonly string[] BuildScenes = { "Main", "Hall", "snowBall", "pengoengqiu" };
         internal static string Root => AppContext.BaseDirectory;
         /// <summary>The folder behind Application.persistentDataPath; tests point it at a temporary one.</summary>
-        public static string DataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "UnityStandIn", "Game");
+        public static string DataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "UnityStandIn", "Game");
 
         /// <summary>Loads the first scene, runs each command read, and quits at the end of input.</summary>
         public static void Run(string firstScene, TextReader input)
