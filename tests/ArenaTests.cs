@@ -24,6 +24,9 @@ public class ArenaTests : MatchTest
         Host.Step(2);
     }
 
+    /// <summary>The ring of start points of the island the player stands on.</summary>
+    static Vector3[] MyIsland => DataManager.inst.ppQpos.Single(points => points.Contains(Me.transform.position));
+
     static void KnockOff(Component ball) => ball.transform.position = new Vector3(0, -30, 0);
 
     [Fact]
@@ -41,7 +44,7 @@ public class ArenaTests : MatchTest
         Assert.NotNull(Find("wall"));
         Assert.NotNull(Me.transform.Find("arrows(Clone)"));
         Assert.Equal(9, Npcs.Count);
-        var island = DataManager.inst.ppQpos.Single(points => points.Contains(Me.transform.position));
+        var island = MyIsland;
         Assert.All(Npcs, n => Assert.Contains(n.transform.position, island));
         var placed = Npcs.Select(n => n.transform.position).ToList();
         Wait(2.8f);
@@ -68,7 +71,8 @@ public class ArenaTests : MatchTest
 
         var hitter = Npcs[1];
         hitter.GameStop(true);
-        Vector3 centre = DataManager.inst.ppQpos.Single(points => points.Contains(Me.transform.position)).Aggregate((a, b) => a + b) / 14;
+        var island = MyIsland;
+        Vector3 centre = island.Aggregate((a, b) => a + b) / island.Length;
         npc.transform.position = centre + new Vector3(0, 0, -2);
         hitter.transform.position = centre + new Vector3(-2, 0, 0);
         Collide(npc, hitter);
