@@ -28,8 +28,7 @@ public class Delay : MonoBehaviour
 
     IEnumerator Run(int time, Dele dele)
     {
-        // An int is yielded as a plain value, so this waits a single frame whatever its size.
-        yield return time;
+        yield return new WaitForSeconds(time);
         dele();
     }
     public static void DelayRun(float time, Dele events)

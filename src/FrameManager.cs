@@ -33,18 +33,20 @@ public class FrameManager : MonoBehaviour {
         
     }
     /// <summary>
-    /// Unless the app is quitting, rebuild on a new object, carrying over only delayRun, Music,
-    /// LocalData and ScenceLoader.
+    /// Unless the app is quitting, the surviving instance rebuilds on a new object, carrying over
+    /// only delayRun, Music, LocalData and ScenceLoader; the object wakes once they are set.
     /// </summary>
     private void OnDestroy() {
-        if (!quit) {
+        if (!quit && inst == this) {
             GameObject go = new GameObject("Frame");
+            go.SetActive(false);
             inst = null;
             var com = go.AddComponent<FrameManager>();
             com.delayRun = delayRun;
             com.Music = Music;
             com.LocalData = LocalData;
             com.ScenceLoader = ScenceLoader;
+            go.SetActive(true);
         }
         
     }

@@ -187,13 +187,17 @@ public class GameManager : MonoBehaviour
             {
                 ispromote = false;
                 // A promotion chains straight into the arena. The result screen is closed once the
-                // loader reports a level change after five seconds.
+                // loader reports a level change, asked after five seconds and then every frame.
                 GameStart(2);
-                Delay.DelayRun(5f, () =>
+                Delay.Dele changeLevel = null;
+                changeLevel = () =>
                 {
                     if (FrameScenceLoader.ChangeLevel())
                         UIM.ResultDispose();
-                });
+                    else
+                        Delay.DelayRun(0f, changeLevel);
+                };
+                Delay.DelayRun(5f, changeLevel);
             }
             DataManager.inst.playerData.snowBall.maxSize = DataManager.inst.playerData.snowBall.maxSize > Score ? DataManager.inst.playerData.snowBall.maxSize : Score;
             DataManager.inst.playerData.snowBall.killNum += kill;

@@ -288,7 +288,7 @@ public class GameObjectManager : MonoBehaviour
                     ((ball)tBaseObjectSelf).CollideWithSaveLvBall(other);
                     return;
                 }
-                else if (isInvincible)
+                else if (isInvincible && other != player)
                 {
                     if (tBaseObjectOther.lv > tBaseObjectSelf.lv)
                     {
@@ -1043,6 +1043,6 @@ public static class SDKManager
         if (!active)
             return;
 
-        Polymer.PolyBaseApi.showInterstitialAd("YOUR_REWARD_PLACEMENT");
+        Polymer.PolyBaseApi.showInterstitialAd("YOUR_INTERSTITIAL_PLACEMENT");
     }
 }

@@ -12,13 +12,16 @@ public class SignInViewer : FrameBaseViewer
     }
     /// <summary>
     /// Each call adds another PointerClick entry to the trigger on "Data", so calling it twice
-    /// would grant the bonus twice per click.
+    /// would grant the bonus twice per click. Taps after the first, while the coins show, are
+    /// ignored.
     /// </summary>
     public void SetAction(UnityAction<BaseEventData> cb)
     {
         EventTrigger trigger = uis.info.GetComponent<EventTrigger>();
         EventTrigger.Entry entry = new EventTrigger.Entry();
         entry.callback.AddListener((s)=>{
+            if (uis.coins.gameObject.activeSelf)
+                return;
             uis.coins.gameObject.SetActive(true);
             // The half-second delay lets the coin animation show before the callback runs and the
             // 50-coin reward is saved.

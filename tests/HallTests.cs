@@ -89,6 +89,8 @@ public class SignInTests : GameTest
         Click(SignIn + "Data");
         Assert.True(Shown(SignIn + "CoinAnimation"));
         Assert.Equal(0, Player.coin);
+        Wait(0.2f);
+        Click(SignIn + "Data");
         Wait(0.6f);
         Assert.Equal(50, Player.coin);
         Assert.Equal(2, Player.remainTrainEnterTimes);

@@ -131,19 +131,20 @@ public class SceneLoaderTests : GameTest
 public class DelayTests : GameTest
 {
     [Fact]
-    public void FloatDelayWaitsItsSecondsAndIntDelayOneFrame()
+    public void FloatAndIntDelaysWaitTheirSeconds()
     {
         StartGame();
-        bool seconds = false, frame = false;
+        bool seconds = false, whole = false;
         Delay.DelayRun(1f, () => seconds = true);
-        Delay.DelayRun(5, () => frame = true);
-        Assert.False(frame);
-        Host.Step(1);
-        Assert.True(frame);
-        Host.Step(28);
+        Delay.DelayRun(2, () => whole = true);
+        Host.Step(29);
         Assert.False(seconds);
         Host.Step(1);
         Assert.True(seconds);
+        Host.Step(29);
+        Assert.False(whole);
+        Host.Step(1);
+        Assert.True(whole);
     }
 }
 
@@ -182,6 +183,25 @@ public class LanguageTests : GameTest
     }
 }
 
+public class FrameTests : GameTest
+{
+    [Fact]
+    public void ADestroyedFrameRebuildsItsServicesOnANewFrame()
+    {
+        StartSignedIn();
+        Object.Destroy(Find("Frame"));
+        Wait(0.1f);
+        Assert.Single(World.roots, r => r.name == "Frame");
+        Assert.Equal(Find("Frame"), FrameBaseManager.GetInst<FrameMusicManager>().gameObject);
+        bool ran = false;
+        Delay.DelayRun(0.5f, () => ran = true);
+        Assert.True(FrameScenceLoader.LoadLevelStart("Hall", null, true));
+        Wait(0.6f);
+        Assert.True(ran);
+        Assert.True(FrameScenceLoader.isChangeLevelDone());
+    }
+}
+
 public class TuningPanelTests : MatchTest
 {
     const string Panel = "GameManager/dataTestCanvas/";
@@ -215,6 +235,9 @@ public class TuningPanelTests : MatchTest
         Host.Type(Field("head"), "75");
         Click(Panel + "Button");
         Wait(3);
+        Click(Panel + "Button");
+        Wait(3);
+        Assert.Single(World.roots, r => r.name == "Frame");
         Assert.Equal(75, GameManager.gameData.head);
         Assert.Equal("75", Find(Field("head")).GetComponent<InputField>().text);
         Click(Hall + "Button/Start");

@@ -291,7 +291,14 @@ public class ResultTests : MatchTest
         Assert.False(Shown(Result + "Continue"));
         Wait(2);
         Assert.Equal("3", Text(Result + "ReadyGoUp/Time"));
+        // A slow device: the arena has not reached 0.9 when the five seconds are up.
+        var load = FrameScenceLoader.progress;
+        World.loads.Remove(load);
+        load.progress = 0.5f;
         Wait(3.1f);
+        Assert.NotNull(Find(Result));
+        World.loads.Add(load);
+        Wait(0.2f);
         Assert.Null(Find(Result));
         Assert.NotNull(Find("wall"));
     }
