@@ -256,9 +256,10 @@ public class HallViewer : FrameBaseViewer {
                         SDKManager.PlayRewardAd(() => {
                             // Two entries are added only once the reward callback fires.
                             DataManager.inst.SetEnterTrainTime(2, false);
+                            UpDateRemainEnterTimes();
                         }, null, null);
                         // This label refresh runs right after the ad is requested, before its
-                        // reward callback.
+                        // reward callback, which refreshes it again.
                         UpDateRemainEnterTimes();
                     }
                     else {

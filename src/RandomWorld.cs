@@ -19,16 +19,16 @@ public class RandomWorld
         {
             char ch;
             rng.GetBytes(bytes);
-            // An even num gives a digit, an odd one a letter; for example 517 gives 517 % 26 = 23,
-            // so 'X'.
+            // An even num gives a digit, an odd one a letter, both from num / 2; for example 517
+            // gives 258 % 26 = 24, so 'Y'.
             int num = (int)(BitConverter.ToUInt32(bytes, 0) % 1000);
             if (num % 2 == 0)
             {
-                ch = (char)(0x30 + ((ushort)(num % 10)));
+                ch = (char)(0x30 + ((ushort)(num / 2 % 10)));
             }
             else
             {
-                ch = (char)(0x41 + ((ushort)(num % 0x1a)));
+                ch = (char)(0x41 + ((ushort)(num / 2 % 0x1a)));
             }
             result += ch.ToString();
         }

@@ -47,12 +47,10 @@ public class player : ball {
         {
             firstPositon = Input.mousePosition;
         }
-        if (Input.GetMouseButton(0))
+        // A zero anchor means no press began this frame sequence, so steering is skipped until
+        // the next press; the ball still rolls on.
+        if (Input.GetMouseButton(0) && firstPositon != Vector2.zero)
         {
-            // A zero anchor means no press began this frame sequence, so steering is skipped until
-            // the next press.
-            if (firstPositon == Vector2.zero)
-                return;
             NowMousePositon = Input.mousePosition;
             DeltaMousePositon = (NowMousePositon - firstPositon);
             // Only the drag direction is used; drag length does not change speed. A zero drag
@@ -105,8 +103,8 @@ public class player : ball {
         // ball's circumference, so these are the sine and cosine of half the angle, which is the
         // form a unit quaternion needs. For example, scale 1 at speed 6 over 0.016 s gives 0.096 /
         // 1.571, about 0.061.
-        float CroSin = Mathf.Sin(Time.deltaTime * speed / ((Mathf.PI * transform.localScale.x / 2)));
-        float CroCos = Mathf.Cos(Time.deltaTime * speed / ((Mathf.PI * transform.localScale.x / 2)));
+        float CroSin = Mathf.Sin(Time.deltaTime * isGameStop * speed / ((Mathf.PI * transform.localScale.x / 2)));
+        float CroCos = Mathf.Cos(Time.deltaTime * isGameStop * speed / ((Mathf.PI * transform.localScale.x / 2)));
 
         transform.position += direction * Time.deltaTime * isGameStop * speed;
 

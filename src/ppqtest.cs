@@ -60,7 +60,7 @@ public class ppqtest : MonoBehaviour
                 TempDirection.Normalize();
             }
         }
-        else
+        else if (other.name == "wall")
         {
             // While still touching, heads between the first wall's forward and the current wall's.
             Direction = TempDirection + other.transform.forward;
