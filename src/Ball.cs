@@ -32,7 +32,7 @@ public class ball : BaseObject
 		rb = GetComponent<Rigidbody>();
 	}
 
-	protected int isGameStop = 1;
+	protected int runFactor = 1;
     protected virtual void Update()
     {
         //限制Y轴移动
@@ -97,9 +97,9 @@ public class ball : BaseObject
 	public void GameStop(bool isStop = true){
 		if (isStop) {
 			// Used as a speed multiplier by subclasses: 0 freezes movement, 1 lets it run.
-			isGameStop = 0;
+			runFactor = 0;
 		} else {
-			isGameStop = 1;
+			runFactor = 1;
 		}
 
 	}

@@ -10,10 +10,10 @@ public class Bomb : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        StartCoroutine(bombbbb());
+        StartCoroutine(Explode());
     }
 
-    private IEnumerator bombbbb()
+    private IEnumerator Explode()
     {
         // Waits one frame so the hierarchy is fully set up before it is split.
         yield return new WaitForSeconds(0);

@@ -10,7 +10,7 @@ public class CameraFollowGameObject : MonoBehaviour {
 	private Vector3 firstCameraDeltaPostion = new Vector3(0, 6, -5);
 	private Vector3 NowDeltaPostion = new Vector3(0, 6, -5);
 
-	private Vector3 first = new Vector3(0, 6, -5);
+	private Vector3 growthDeltaPostion = new Vector3(0, 6, -5);
 
 	Sequence sq;
 	private int AimLv = 1;
@@ -35,12 +35,12 @@ public class CameraFollowGameObject : MonoBehaviour {
 		AimLv = lv;
 		if (type == 1) {
 			//碰撞
-			first = new Vector3(0, firstCameraDeltaPostion.y * (lv * 0.3f + 0.7f), firstCameraDeltaPostion.z * (lv * 0.2f + 0.8f));
-			DOTween.To (() => NowDeltaPostion, x => NowDeltaPostion = x, first, 0.3f).SetEase (Ease.OutQuad);
+			growthDeltaPostion = new Vector3(0, firstCameraDeltaPostion.y * (lv * 0.3f + 0.7f), firstCameraDeltaPostion.z * (lv * 0.2f + 0.8f));
+			DOTween.To (() => NowDeltaPostion, x => NowDeltaPostion = x, growthDeltaPostion, 0.3f).SetEase (Ease.OutQuad);
 		} else {
 			//吃道具
-			first = new Vector3(0, firstCameraDeltaPostion.y * (lv * 0.1f + 0.9f), firstCameraDeltaPostion.z *( lv * 0.1f + 0.8f));
-			DOTween.To (() => NowDeltaPostion, x => NowDeltaPostion = x, first, 0.3f).SetEase (Ease.OutQuad);
+			growthDeltaPostion = new Vector3(0, firstCameraDeltaPostion.y * (lv * 0.1f + 0.9f), firstCameraDeltaPostion.z *( lv * 0.1f + 0.8f));
+			DOTween.To (() => NowDeltaPostion, x => NowDeltaPostion = x, growthDeltaPostion, 0.3f).SetEase (Ease.OutQuad);
 		}
 		// Shadow range follows the camera distance, measured before the tween has moved the
 		// camera.
@@ -52,21 +52,21 @@ public class CameraFollowGameObject : MonoBehaviour {
 		// Pushes the offset out at once, then tweens back to the last growth target over the given
 		// time.
 		NowDeltaPostion *= str;
-		DOTween.To (() => NowDeltaPostion, x => NowDeltaPostion = x, first, time).SetEase(Ease.Linear);
+		DOTween.To (() => NowDeltaPostion, x => NowDeltaPostion = x, growthDeltaPostion, time).SetEase(Ease.Linear);
 	}
 
 	public void LongShake(float str , float timein = 0.1f, float timeout = 0.1f){
 		int AimLv2 = AimLv;
 		sq = DOTween.Sequence ();
 
-		Vector3 first1 = NowDeltaPostion * str;
-		Vector3 first2 = NowDeltaPostion * str * 0.9f;
+		Vector3 shakeDeltaPostion = NowDeltaPostion * str;
+		Vector3 holdDeltaPostion = NowDeltaPostion * str * 0.9f;
 
-		sq.Append (DOTween.To (() => NowDeltaPostion, x => NowDeltaPostion = x, first1, 0.2f).SetEase (Ease.Linear));
-		sq.Append (DOTween.To (() => NowDeltaPostion, x => NowDeltaPostion = x, first2, timein).SetEase (Ease.Linear));
+		sq.Append (DOTween.To (() => NowDeltaPostion, x => NowDeltaPostion = x, shakeDeltaPostion, 0.2f).SetEase (Ease.Linear));
+		sq.Append (DOTween.To (() => NowDeltaPostion, x => NowDeltaPostion = x, holdDeltaPostion, timein).SetEase (Ease.Linear));
 		// Ends at the growth target with a bounce, so the shake never leaves the zoom level
 		// changed.
-		sq.Append (DOTween.To (() => NowDeltaPostion, x => NowDeltaPostion = x, first, timeout).SetEase(Ease.OutBounce));
+		sq.Append (DOTween.To (() => NowDeltaPostion, x => NowDeltaPostion = x, growthDeltaPostion, timeout).SetEase(Ease.OutBounce));
 
 
 	}

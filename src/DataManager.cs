@@ -104,7 +104,7 @@ public class DataManager : MonoBehaviour
 
         ppQpos = JsonMapper.ToObject<Vector3[][]>(Resources.Load<TextAsset>("Json/PPQmapPosition").text);
         lvTitle = JsonMapper.ToObject<LvTitle[]>(Resources.Load<TextAsset>("Json/level").text);
-        TwAward = JsonMapper.ToObject<Award[]>(Resources.Load<TextAsset>("Json/gunqiuAward").text);
+        SnowBallAward = JsonMapper.ToObject<Award[]>(Resources.Load<TextAsset>("Json/gunqiuAward").text);
         PPQAward = JsonMapper.ToObject<Award[]>(Resources.Load<TextAsset>("Json/pengqiuAward").text);
         goodsData = JsonMapper.ToObject<GoodsData[]>(Resources.Load<TextAsset>("Json/goods").text);
         ailvs = JsonMapper.ToObject<Ailv[]>(Resources.Load<TextAsset>("Json/robotRate").text);
@@ -363,7 +363,7 @@ public class DataManager : MonoBehaviour
 
     #region lvtitle
     private LvTitle[] lvTitle;
-    public Award[] TwAward;
+    public Award[] SnowBallAward;
     public Award[] PPQAward;
 
     private Sprite[] headImage = new Sprite[9];

@@ -10,13 +10,13 @@ public class DataTestUI : MonoBehaviour {
         /// Expects "InputFile" children, each holding Text/InputField. Child order sets the index
         /// the Awake handlers use.
         /// </summary>
-        public UIS(Transform cavas) {
-            Transform doweback = cavas.Find("InputFile").transform;
-            inputField = new InputField[doweback.childCount];
+        public UIS(Transform canvas) {
+            Transform inputRows = canvas.Find("InputFile").transform;
+            inputField = new InputField[inputRows.childCount];
             for (int i = 0; i < inputField.Length; i++) {
-                inputField[i] = doweback.GetChild(i).Find("Text").Find("InputField").GetComponent<InputField>();
+                inputField[i] = inputRows.GetChild(i).Find("Text").Find("InputField").GetComponent<InputField>();
             }
-            Restart = cavas.Find("Button").GetComponent<Button>();
+            Restart = canvas.Find("Button").GetComponent<Button>();
             Restart.onClick.AddListener(() => {
                 // The button reloads build scene 0.
                 Application.LoadLevel(0);

@@ -202,7 +202,7 @@ public class GameManager : MonoBehaviour
             DataManager.inst.playerData.snowBall.maxSize = DataManager.inst.playerData.snowBall.maxSize > Score ? DataManager.inst.playerData.snowBall.maxSize : Score;
             DataManager.inst.playerData.snowBall.killNum += kill;
             // Rank is 1-based. Rank 0 or a rank past the award table throws.
-            DataManager.inst.playerData.coin += DataManager.inst.TwAward[Rank - 1].awardNum;
+            DataManager.inst.playerData.coin += DataManager.inst.SnowBallAward[Rank - 1].awardNum;
             DataManager.inst.SavePlayerData();
         }
         else
@@ -302,7 +302,7 @@ public class GameManager : MonoBehaviour
         return "*_me*";
     }
 
-    public string[] GatPPQNames()
+    public string[] GetPPQNames()
     {
         // Without a promotion the arena gets nine fresh random names.
         if (secendGameNames == null)

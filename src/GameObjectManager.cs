@@ -143,7 +143,7 @@ public class GameObjectManager : MonoBehaviour
         if (gameModel == 1)
             tNames = GameManager.inst.GetNames(25);
         else
-            tNames = GameManager.inst.GatPPQNames();
+            tNames = GameManager.inst.GetPPQNames();
 
         // The last slot is reserved for the player and is overwritten in CreatPlayer.
         playerdata = new playerData[tNames.Length];
@@ -300,7 +300,7 @@ public class GameObjectManager : MonoBehaviour
                         {
                             ((ball)tBaseObjectSelf).BeDestroy(other.transform.position,(Vector3.Distance(player.transform.position, self.transform.position) < maxZ));
                             // Frees the leaderboard entry so GetBallLv can spawn it again.
-                            ClearnInScenceSymbo(((Npc)tBaseObjectSelf).id);
+                            ClearInScenceSymbol(((Npc)tBaseObjectSelf).id);
                         }
                     }
                 }
@@ -314,7 +314,7 @@ public class GameObjectManager : MonoBehaviour
                     }
                     else
                     {
-                        ClearnInScenceSymbo(((Npc)tBaseObjectSelf).id);
+                        ClearInScenceSymbol(((Npc)tBaseObjectSelf).id);
                     }
                     // Only kills made by the player count toward the player's score.
                     if (other == player)
@@ -576,7 +576,7 @@ public class GameObjectManager : MonoBehaviour
                     if (Vector3.Distance(player.transform.position, npc.transform.position) > maxZ)
                     {
                         //删除操作 在ui界面加锁 并且记录锁定id
-                        ClearnInScenceSymbo(npc.GetComponent<Npc>().id);
+                        ClearInScenceSymbol(npc.GetComponent<Npc>().id);
                         players.Remove(npc);
                         Destroy(npc);
                     }
@@ -711,7 +711,7 @@ public class GameObjectManager : MonoBehaviour
     }
 
     //重置球更新排行榜时屏幕内球的id(玩家)
-    public void ClearnInScenceSymbo(int id)
+    public void ClearInScenceSymbol(int id)
     {
         for (int j = 0; j < playerdata.Length; j++)
         {
@@ -869,7 +869,7 @@ public class GameObjectManager : MonoBehaviour
     public void Reborn(int type)
     {
         // Gives three seconds of invincibility after reviving.
-        StartCoroutine(WhoIsYourPaPa());
+        StartCoroutine(CorInvincible());
 
         if (type == 1)
         {
@@ -900,7 +900,7 @@ public class GameObjectManager : MonoBehaviour
 
     private CameraFollowGameObject CameraControl;
 
-    private IEnumerator WhoIsYourPaPa()
+    private IEnumerator CorInvincible()
     {
         isInvincible = true;
         yield return new WaitForSeconds(3);

@@ -69,9 +69,9 @@ public class HallViewer : FrameBaseViewer {
                 FrameMusicManager.PlayUIFx("click");
             });
             //FastSkin
-            Transform doweback = root.transform.Find("FastSkin").Find("Viewport").
+            Transform content = root.transform.Find("FastSkin").Find("Viewport").
                 Find("Content");
-            skinImage = doweback.GetChild(0).GetComponent<RawImage>();
+            skinImage = content.GetChild(0).GetComponent<RawImage>();
             left = root.transform.Find("FastSkin").Find("left").GetComponent<Button>();
             right = root.transform.Find("FastSkin").Find("right").GetComponent<Button>();
         }

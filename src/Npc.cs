@@ -11,7 +11,7 @@ public class Npc : ball
 	public int national;
 
 	GameObject folowObject;
-	Coroutine folorbehavior;
+	Coroutine followBehavior;
 	bool isFolowTooLong;
 
 	private Vector3 AimDirction = Vector3.zero;
@@ -110,8 +110,8 @@ public class Npc : ball
 		float COS = Mathf.Cos (Time.deltaTime * speed / (3.1415926f*transform.localScale.x/2));
 		// Heading turns toward the wanted direction over about 0.2 s instead of snapping.
 		forward = Vector3.Slerp (forward, direction, Time.deltaTime * 5).normalized;
-		// isGameStop of 0 freezes the movement while the ball still rotates.
-		transform.position += forward * Time.deltaTime * isGameStop * speed;
+		// A runFactor of 0 freezes the movement while the ball still rotates.
+		transform.position += forward * Time.deltaTime * runFactor * speed;
 		Vector3 axis = Vector3.Cross (Vector3.up, forward) * SIN;
 		transform.GetChild (0).rotation = new Quaternion (axis.x, axis.y, axis.z, COS) * qLocal;
 	}
@@ -187,10 +187,10 @@ public class Npc : ball
 			// does not extend it.
 			if (folowObject == null || folowObject != GO) {
 				folowObject = GO;
-				if (folorbehavior != null) {
-					StopCoroutine (folorbehavior);
+				if (followBehavior != null) {
+					StopCoroutine (followBehavior);
 				}
-				folorbehavior = StartCoroutine (Folow (10));
+				followBehavior = StartCoroutine (Folow (10));
 			}
 			// Aims ahead of the target by adding its movement direction.
 			direction = GO.transform.position - transform.position + GameObjectManager.inst.GetABallDirection(GO);

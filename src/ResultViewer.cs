@@ -29,7 +29,7 @@ public class ResultViewer : FrameBaseViewer
     }
 
     /// <summary>
-    /// Array order is the rank: index i is shown as rank i + 1 and gets TwAward[i].
+    /// Array order is the rank: index i is shown as rank i + 1 and gets SnowBallAward[i].
     /// </summary>
     public void UpdateList(GameObjectManager.playerData[] playerData)
     {
@@ -48,8 +48,8 @@ public class ResultViewer : FrameBaseViewer
                 rect = Instantiate(uis.sample[3], uis.Content);
             rect.gameObject.SetActive(true);
             rect.Find("Index").Find("Text").GetComponent<Text>().text = (i + 1).ToString();
-            // TwAward must have at least as many entries as playerData, or this index throws.
-            rect.Find("Coin").Find("Text").GetComponent<Text>().text = DataManager.inst.TwAward[i].awardNum.ToString();
+            // SnowBallAward must have at least as many entries as playerData, or this index throws.
+            rect.Find("Coin").Find("Text").GetComponent<Text>().text = DataManager.inst.SnowBallAward[i].awardNum.ToString();
             rect.Find("Name").GetComponent<Text>().text = playerData[i].name;
             rect.Find("Weight").GetComponent<Text>().text = ((int)playerData[i].score).ToString();
             rect.Find("KillNumber").GetComponent<MultilingualText>().text = "kill*"+playerData[i].killNumber.ToString();
@@ -65,7 +65,7 @@ public class ResultViewer : FrameBaseViewer
                 rect.Find("HeadImage").GetComponent<Image>().sprite = DataManager.inst.GetHeadImage(DataManager.inst.playerData.headId);
                 // The player's award is saved for the ad multiplier and as the last coin gain of
                 // the game.
-                GetCoin = DataManager.inst.TwAward[i].awardNum;
+                GetCoin = DataManager.inst.SnowBallAward[i].awardNum;
                 GameManager.inst.lastGetCoin = GetCoin;
             }
 

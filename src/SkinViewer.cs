@@ -36,10 +36,10 @@ public class SkinViewer : FrameBaseViewer
             toggleSample.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(-310 + 310 * (i % 3), -60 - 366 * (i / 3));
             Toggle toggle = toggleSample.GetComponent<Toggle>();
 
-            var lockSymp = toggleSample.Find("Lock");
+            var lockSymbol = toggleSample.Find("Lock");
             // Type picks the lock button: 1 gives child 0 (coins), 2 child 1 (trophies), 3 child 2
             // (ads). Type must be 1 to 3 or GetChild throws.
-            var Btn = lockSymp.GetChild(gd[i].Type - 1);
+            var Btn = lockSymbol.GetChild(gd[i].Type - 1);
             var Checkmark = toggleSample.Find("Background").Find("Checkmark");
             Btn.gameObject.SetActive(true);
             switch (gd[i].Type)
@@ -55,7 +55,7 @@ public class SkinViewer : FrameBaseViewer
                             if (DataManager.inst.Cost(gd[index].cost))
                             {
                                 DataManager.inst.UnlockSkin(index);
-                                lockSymp.gameObject.SetActive(false);
+                                lockSymbol.gameObject.SetActive(false);
                                 toggle.enabled = true;
                                 Checkmark.gameObject.SetActive(true);
                                 uis.coin.text = DataManager.inst.playerData.coin.ToString();
@@ -95,7 +95,7 @@ public class SkinViewer : FrameBaseViewer
                                 if (DataManager.inst.playerData.AdNumInSkins >= gd[index].cost)
                                 {
                                     DataManager.inst.UnlockSkin(index);
-                                    lockSymp.gameObject.SetActive(false);
+                                    lockSymbol.gameObject.SetActive(false);
                                     toggle.enabled = true;
                                     Checkmark.gameObject.SetActive(true);
                                     uis.coin.text = DataManager.inst.playerData.coin.ToString();
@@ -126,13 +126,13 @@ public class SkinViewer : FrameBaseViewer
             {
                 if (DataManager.inst.playerData.skins[j] == i)
                 {
-                    lockSymp.gameObject.SetActive(false);
+                    lockSymbol.gameObject.SetActive(false);
                     break;
                 }
             }
             // Locked skins cannot be toggled on or show a checkmark.
-            toggle.enabled = !lockSymp.gameObject.activeSelf;
-            Checkmark.gameObject.SetActive(!lockSymp.gameObject.activeSelf);
+            toggle.enabled = !lockSymbol.gameObject.activeSelf;
+            Checkmark.gameObject.SetActive(!lockSymbol.gameObject.activeSelf);
             toggle.onValueChanged.AddListener((s) =>
             {
                 // The event also fires with false when a toggle turns off; only the one turning on

@@ -5,24 +5,24 @@ public static class TransformExtend
     public static void LookAt2D(this Transform tr,Vector2 forward) {
         // The tiny addend avoids division by zero when the target is at tr's position, which then
         // gives 270 degrees.
-        float by = Vector2.Distance(tr.position, forward) + 0.000001f;
+        float distance = Vector2.Distance(tr.position, forward) + 0.000001f;
         float _x = tr.position.x - forward.x;
         float _y = tr.position.y - forward.y;
-        float bx = _x / by;
+        float cos = _x / distance;
         // The angle turns local +x toward the target: a target directly above gives 90 degrees,
         // and one directly right gives 360, the same as 0.
-        float ba = Mathf.Acos(bx);
+        float radian = Mathf.Acos(cos);
         if (_y >= 0)
         {
-            ba = ba + Mathf.PI;
+            radian = radian + Mathf.PI;
         }
         else
         {
-            ba = Mathf.PI - ba;
+            radian = Mathf.PI - radian;
         }
         //角度值
-        float bb = ba / Mathf.PI * 180;
-        tr.rotation = Quaternion.Euler(0, 0, bb);
+        float degree = radian / Mathf.PI * 180;
+        tr.rotation = Quaternion.Euler(0, 0, degree);
     }
     public static void LookAt2D(this Transform tr, Transform aim)
     {
@@ -30,22 +30,22 @@ public static class TransformExtend
     }
     public static Quaternion GetLookAt2D(this Transform tr, Vector2 forward)
     {
-        float by = Vector2.Distance(tr.position, forward) + 0.000001f;
+        float distance = Vector2.Distance(tr.position, forward) + 0.000001f;
         float _x = tr.position.x - forward.x;
         float _y = tr.position.y - forward.y;
-        float bx = _x / by;
-        float ba = Mathf.Acos(bx);
+        float cos = _x / distance;
+        float radian = Mathf.Acos(cos);
         if (_y >= 0)
         {
-            ba = ba + Mathf.PI;
+            radian = radian + Mathf.PI;
         }
         else
         {
-            ba = Mathf.PI - ba;
+            radian = Mathf.PI - radian;
         }
         //角度值
-        float bb = ba / Mathf.PI * 180;
-       return Quaternion.Euler(0, 0, bb);
+        float degree = radian / Mathf.PI * 180;
+       return Quaternion.Euler(0, 0, degree);
     }
     public static Quaternion GetLookAt2D(this Transform tr, Transform aim)
     {

@@ -84,7 +84,7 @@ public class player : ball {
 
     private void NormalMove(Vector3 direction, float speed)
     {
-        transform.position += direction * Time.deltaTime * isGameStop * speed;
+        transform.position += direction * Time.deltaTime * runFactor * speed;
 
         transform.LookAt(transform.position + direction);
     }
@@ -103,10 +103,10 @@ public class player : ball {
         // ball's circumference, so these are the sine and cosine of half the angle, which is the
         // form a unit quaternion needs. For example, scale 1 at speed 6 over 0.016 s gives 0.096 /
         // 1.571, about 0.061.
-        float CroSin = Mathf.Sin(Time.deltaTime * isGameStop * speed / ((Mathf.PI * transform.localScale.x / 2)));
-        float CroCos = Mathf.Cos(Time.deltaTime * isGameStop * speed / ((Mathf.PI * transform.localScale.x / 2)));
+        float CroSin = Mathf.Sin(Time.deltaTime * runFactor * speed / ((Mathf.PI * transform.localScale.x / 2)));
+        float CroCos = Mathf.Cos(Time.deltaTime * runFactor * speed / ((Mathf.PI * transform.localScale.x / 2)));
 
-        transform.position += direction * Time.deltaTime * isGameStop * speed;
+        transform.position += direction * Time.deltaTime * runFactor * speed;
 
         Vector3 rotate = Vector3.Cross(Vector3.up, direction) * CroSin;
         // A unit quaternion about the horizontal axis perpendicular to the heading, applied on top

@@ -14,7 +14,7 @@ public class StartTests : GameTest
         Assert.InRange(bar.Value, 0.4f, 0.6f);
         Assert.InRange(bar.frontImage.sizeDelta.x, 240, 360);
         Assert.True(File.Exists(Path.Combine(dataPath, "data.txt")));
-        Assert.Equal(25, DataManager.inst.TwAward.Length);
+        Assert.Equal(25, DataManager.inst.SnowBallAward.Length);
         Assert.Equal(5, DataManager.inst.ppQpos.Length);
         Assert.Equal(0.2f, GameManager.gameData.friction);
         Assert.True(Find("GameManager/dataTestCanvas").activeSelf);
