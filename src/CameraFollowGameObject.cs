@@ -48,7 +48,6 @@ public class CameraFollowGameObject : MonoBehaviour {
 	}
 
 	public void Shake(float str,float time = 0.1f){
-		int AimLv2 = AimLv;
 		// Pushes the offset out at once, then tweens back to the last growth target over the given
 		// time.
 		NowDeltaPostion *= str;
@@ -56,7 +55,6 @@ public class CameraFollowGameObject : MonoBehaviour {
 	}
 
 	public void LongShake(float str , float timein = 0.1f, float timeout = 0.1f){
-		int AimLv2 = AimLv;
 		sq = DOTween.Sequence ();
 
 		Vector3 shakeDeltaPostion = NowDeltaPostion * str;

@@ -118,7 +118,7 @@ public class GameManager : MonoBehaviour
         if (testModel)
         {
             transform.Find("dataTestCanvas").gameObject.SetActive(true);
-            DataTestUI ui = transform.Find("dataTestCanvas").gameObject.AddComponent<DataTestUI>();
+            transform.Find("dataTestCanvas").gameObject.AddComponent<DataTestUI>();
 
             gameData = new GameData(ref DataTestUI.uis);
         }

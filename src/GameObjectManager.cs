@@ -458,11 +458,11 @@ public class GameObjectManager : MonoBehaviour
 
         Transform tScenceText = Instantiate(DataManager.inst.scenceText, tGOBallobj.transform).transform;
         tScenceText.localPosition = Vector3.up;
-        tScenceText.localScale = tScenceText.transform.parent.localScale / 2 + Vector3.one;
-        tScenceText.transform.GetComponent<LookAtCamera>().camera = Camera.main.transform;
+        tScenceText.localScale = tScenceText.parent.localScale / 2 + Vector3.one;
+        tScenceText.GetComponent<LookAtCamera>().camera = Camera.main.transform;
         tScenceText.GetChild(0).GetComponent<Text>().text = name;
-        tScenceText.transform.GetChild(1).GetComponent<Image>().sprite = DataManager.inst.GetNationalFlag(national);
-        tScenceText.transform.GetChild(1).gameObject.SetActive(true);
+        tScenceText.GetChild(1).GetComponent<Image>().sprite = DataManager.inst.GetNationalFlag(national);
+        tScenceText.GetChild(1).gameObject.SetActive(true);
     }
 
     //获取玩家随机生成npc的位置
@@ -738,7 +738,7 @@ public class GameObjectManager : MonoBehaviour
                 {
                     // Geometric sum 5·(1 - r^t)/(1 - r) plus noise; e.g. r = 1.02 at t = 60 gives
                     // about 570 before the random part.
-                    playerdata[i].score = (5 * (1 - (float)Mathf.Pow(playerdata[i].increaseRatio, tTime))) / (1 - playerdata[i].increaseRatio) + UnityEngine.Random.Range(0, tTime + 5);
+                    playerdata[i].score = (5 * (1 - Mathf.Pow(playerdata[i].increaseRatio, tTime))) / (1 - playerdata[i].increaseRatio) + UnityEngine.Random.Range(0, tTime + 5);
                 }else
                 {
                     playerdata[i].score = 0;
@@ -809,7 +809,7 @@ public class GameObjectManager : MonoBehaviour
     private int GetScoreByLv(int lv)
     {
         // Threshold for level lv; e.g. lv 3 gives 5·(8 - 3) + 75 = 100.
-        return (int)(5 * ((float)Mathf.Pow(2, lv) - lv)) + 25 * lv;
+        return (int)(5 * (Mathf.Pow(2, lv) - lv)) + 25 * lv;
     }
 
     //用于重生的协成

@@ -119,11 +119,7 @@ public class Http : MonoBehaviour {
         {
             GiveUpTime = 100;
         }
-        callback<Sprite> call = (Sprite spr) =>
-        {
-            callback(spr);
-        };
-        StartCoroutine(DownloadImgs(url, call, GiveUpTime));
+        StartCoroutine(DownloadImgs(url, callback, GiveUpTime));
     }
 
     /// <summary>

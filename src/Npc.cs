@@ -33,7 +33,7 @@ public class Npc : ball
 
 	public void InitialePosition(){
 		transform.localScale = GetScale(lv);
-		transform.position = new Vector3(transform.position.x,transform.localScale.y / 2,transform.position.z);;
+		transform.position = new Vector3(transform.position.x,transform.localScale.y / 2,transform.position.z);
 	}
 
 	Vector3 GetScale(int lv){
@@ -232,9 +232,7 @@ public class Npc : ball
 			}
 			// Size for level n is 0.07*(n*n/2 + 0.5n - 1) + 1 with integer division in n*n/2, for
 			// example 1 at level 1 and 1.21 at level 2.
-			float size = - (0.07f * (lv * lv / 2 + 0.5f * lv - 1) + 1);
 			lv++;
-			size += 0.07f * (lv * lv / 2 + 0.5f * lv - 1) + 1;
 			Vector3 targetSize = Vector3.one * (0.07f * (lv * lv / 2 + 0.5f * lv - 1) + 1);
 			transform.localScale = targetSize;
 		}

@@ -24,11 +24,11 @@ public class RandomWorld
             int num = (int)(BitConverter.ToUInt32(bytes, 0) % 1000);
             if (num % 2 == 0)
             {
-                ch = (char)(0x30 + ((ushort)(num / 2 % 10)));
+                ch = (char)(0x30 + num / 2 % 10);
             }
             else
             {
-                ch = (char)(0x41 + ((ushort)(num / 2 % 0x1a)));
+                ch = (char)(0x41 + num / 2 % 0x1a);
             }
             result += ch.ToString();
         }

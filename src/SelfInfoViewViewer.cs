@@ -65,10 +65,10 @@ public class SelfInfoViewViewer : FrameBaseViewer
             FrameMusicManager.PlayUIFx("click");
             // If no toggle is on, headId keeps its previous value.
             for(int i=0;i<9;i++)
-            {int k = i;
+            {
                 if(uis.toggles[i].isOn)
                 {
-                    DataManager.inst.playerData.headId = k;
+                    DataManager.inst.playerData.headId = i;
                     break;
                 }
             }

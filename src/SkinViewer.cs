@@ -111,10 +111,7 @@ public class SkinViewer : FrameBaseViewer
                         {
                             // reward runs only through the callback handed to PlayRewardAd.
                             if (SDKManager.IsRewardAdLoad())
-                                SDKManager.PlayRewardAd(() =>
-                                {
-                                    reward();
-                                }, null, null);
+                                SDKManager.PlayRewardAd(reward, null, null);
                             else
                                 UIManager.inst.ShowMsgBox("没有可以播放的广告哦，请检查网络~");
                         }, null);
