@@ -92,7 +92,7 @@ public class DataManager : MonoBehaviour
         }
         SavePlayerData();
 
-        for (int i = 0; i < 9; i++)
+        for (int i = 0; i < nationalsprites.Length; i++)
         {
             nationalsprites[i] = Resources.Load<Sprite>("Image/Game/NationalFlag/" + (i + 1).ToString());
         }
@@ -203,17 +203,17 @@ public class DataManager : MonoBehaviour
         GameObject textfx;
         // Random.Range with ints excludes the upper bound, so this picks 0 or 1 and the texture
         // pick is 0 to 4.
-        int index = UnityEngine.Random.Range(0, 2);
+        int index = UnityEngine.Random.Range(0, TextFx.Length);
 
         textfx = Instantiate(TextFx[index]);
 
         if (index == 0)
         {
-            textfx.GetComponent<ParticleSystemRenderer>().material.SetTexture("_MainTex", TextFxTexture[UnityEngine.Random.Range(0, 5)]);
+            textfx.GetComponent<ParticleSystemRenderer>().material.SetTexture("_MainTex", TextFxTexture[UnityEngine.Random.Range(0, TextFxTexture.Length)]);
         }
         else
         {
-            textfx.transform.Find("Text PS").GetComponent<ParticleSystemRenderer>().material.SetTexture("_MainTex", TextFxTexture[UnityEngine.Random.Range(0, 5)]);
+            textfx.transform.Find("Text PS").GetComponent<ParticleSystemRenderer>().material.SetTexture("_MainTex", TextFxTexture[UnityEngine.Random.Range(0, TextFxTexture.Length)]);
         }
 
 

@@ -261,7 +261,7 @@ public class GameManager : MonoBehaviour
         secendGameNames = new string[10];
 
         int add = 0;
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < secendGameNames.Length; i++)
         {
             if (data[i + add].isPlayer)
             {

@@ -15,7 +15,7 @@ public class LoadingGameView : FrameBaseViewer {
 		public UIs(GameObject root){
 			pb = root.transform.Find("ProgressBar").GetComponent<ProgressBar>();
 			Transform tran = root.transform.Find("Heads");
-			for (int i = 0; i < 25; i++) {
+			for (int i = 0; i < headImage.Length; i++) {
 				headImage[i] = tran.GetChild(i).Find("Image").GetComponent<Image>();
 				headImage[i].transform.parent.gameObject.SetActive(false);
 			}

@@ -50,7 +50,7 @@ public class Npc : ball
 		if (gameModel == 2 && !IsCollider &&other.name == "wall") {
 			// Bounces off a wall along its forward axis, turned by a random angle of up to plus or
 			// minus pi/24, about 7.5 degrees.
-			Direction = RotateVector3XZ (other.transform.forward, ((UnityEngine.Random.value * 2) - 1) / 24 * 3.1415926f);
+			Direction = RotateVector3XZ (other.transform.forward, ((UnityEngine.Random.value * 2) - 1) / 24 * Mathf.PI);
 			Direction.Normalize ();
 
 		}
@@ -106,8 +106,8 @@ public class Npc : ball
 		transform.LookAt (transform.position + forward);
 		// The roll angle per frame is distance over pi times the radius; half-angle sin and cos
 		// build a quaternion about the axis across the motion.
-		float SIN = Mathf.Sin (Time.deltaTime * speed / (3.1415926f*transform.localScale.x/2));
-		float COS = Mathf.Cos (Time.deltaTime * speed / (3.1415926f*transform.localScale.x/2));
+		float SIN = Mathf.Sin (Time.deltaTime * speed / (Mathf.PI*transform.localScale.x/2));
+		float COS = Mathf.Cos (Time.deltaTime * speed / (Mathf.PI*transform.localScale.x/2));
 		// Heading turns toward the wanted direction over about 0.2 s instead of snapping.
 		forward = Vector3.Slerp (forward, direction, Time.deltaTime * 5).normalized;
 		// A runFactor of 0 freezes the movement while the ball still rotates.

@@ -88,7 +88,7 @@ public class RankViewer : FrameBaseViewer
             });
             content = root.transform.Find("FriendRank").Find("Viewport").Find("Content") as RectTransform;
             // The first four children of Content are the row templates.
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < sample.Length; i++)
             {
                 sample[i] = content.GetChild(i) as RectTransform;
             }

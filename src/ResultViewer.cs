@@ -161,7 +161,7 @@ public class ResultViewer : FrameBaseViewer
             cup = root.transform.Find("Cup").Find("Text").GetComponent<Text>();
             selfRank = root.transform.Find("selfRank").GetComponent<MultilingualText>();
             Content = root.transform.Find("Data").Find("Viewport").Find("Content");
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < sample.Length; i++)
             {
                 sample[i] = Content.GetChild(i) as RectTransform;
             }

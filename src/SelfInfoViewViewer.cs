@@ -46,7 +46,7 @@ public class SelfInfoViewViewer : FrameBaseViewer
         uis.lv.text = DataManager.inst.GetTitleName();
         uis.newName.text = DataManager.inst.playerData.name;
         // A headId outside 0 to 8 leaves every toggle as it was.
-        for (int i = 0; i < 9; i++)
+        for (int i = 0; i < uis.toggles.Length; i++)
         {
             if (i == data.headId)
             {
@@ -64,7 +64,7 @@ public class SelfInfoViewViewer : FrameBaseViewer
         {
             FrameMusicManager.PlayUIFx("click");
             // If no toggle is on, headId keeps its previous value.
-            for(int i=0;i<9;i++)
+            for(int i=0;i<uis.toggles.Length;i++)
             {
                 if(uis.toggles[i].isOn)
                 {
