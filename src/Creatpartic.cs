@@ -10,10 +10,10 @@ public class Creatpartic : MonoBehaviour {
 		psg = Resources.Load("FXAsset/FX/ParticleCube") as GameObject;
 		// Bursts at Start with the impact point at the origin, so pieces fly outward from the
 		// world origin.
-		BeDestroy2 (Vector3.zero);
+		BeDestroy (Vector3.zero);
 	}
 
-	void BeDestroy2(Vector3 ballPostion) {
+	void BeDestroy(Vector3 ballPostion) {
 		// Reading pixels needs the main texture to be a readable Texture2D.
 		Texture2D tempTexture = (Texture2D)GetComponent<MeshRenderer> ().material.GetTexture ("_MainTex");
 		Color[] randomColors = new Color[10];

@@ -20,8 +20,8 @@ public class FrameManager : MonoBehaviour {
             AddComponents(gameObject);
         }
         else {
-            var gos = GetComponents<MonoBehaviour>();
-            if (gos.Length > 1) {
+            var scripts = GetComponents<MonoBehaviour>();
+            if (scripts.Length > 1) {
                 Destroy(this);
             }
             else {

@@ -78,9 +78,9 @@ public class GameObjectManager : MonoBehaviour
             if (playerdata[i].isPlayer == true)
             {
                 // Eating a level-n ball is worth 2^n - 1 points, e.g. level 3 gives 7.
-                int a = (int)Mathf.Pow(2, balllv) - 1;
-                playerdata[i].score += a;
-                playerScr.AddScore(a);
+                int points = (int)Mathf.Pow(2, balllv) - 1;
+                playerdata[i].score += points;
+                playerScr.AddScore(points);
 
                 // Returns true as soon as the player's total reaches the threshold for its current
                 // level, which tells the caller to call Growth.
@@ -164,14 +164,14 @@ public class GameObjectManager : MonoBehaviour
         // current tier; a roll of 0 or one exactly on a threshold falls through to the slowest
         // ratio.
         int tRandom = UnityEngine.Random.Range(0, 101);
-        int AI = 0;
+        int tier = 0;
         // Picks the last tier whose cup requirement is below the player's cups; the table is
         // assumed sorted ascending by num.
         for (int i = 0; i < DataManager.inst.ailvs.Length; i++)
         {
             if (DataManager.inst.playerData.cup > DataManager.inst.ailvs[i].num)
             {
-                AI = i;
+                tier = i;
             }
             else
             {
@@ -179,39 +179,39 @@ public class GameObjectManager : MonoBehaviour
             }
         }
 
-        if (tRandom > 0 && tRandom < DataManager.inst.ailvs[AI].AI1Rate)
+        if (tRandom > 0 && tRandom < DataManager.inst.ailvs[tier].AI1Rate)
         {
             return 1.028f;
         }
-        else if (tRandom > DataManager.inst.ailvs[AI].AI1Rate && tRandom < DataManager.inst.ailvs[AI].AI2Rate)
+        else if (tRandom > DataManager.inst.ailvs[tier].AI1Rate && tRandom < DataManager.inst.ailvs[tier].AI2Rate)
         {
             return 1.027f;
         }
-        else if (tRandom > DataManager.inst.ailvs[AI].AI2Rate && tRandom < DataManager.inst.ailvs[AI].AI3Rate)
+        else if (tRandom > DataManager.inst.ailvs[tier].AI2Rate && tRandom < DataManager.inst.ailvs[tier].AI3Rate)
         {
             return 1.026f;
         }
-        else if (tRandom > DataManager.inst.ailvs[AI].AI3Rate && tRandom < DataManager.inst.ailvs[AI].AI4Rate)
+        else if (tRandom > DataManager.inst.ailvs[tier].AI3Rate && tRandom < DataManager.inst.ailvs[tier].AI4Rate)
         {
             return 1.025f;
         }
-        else if (tRandom > DataManager.inst.ailvs[AI].AI4Rate && tRandom < DataManager.inst.ailvs[AI].AI5Rate)
+        else if (tRandom > DataManager.inst.ailvs[tier].AI4Rate && tRandom < DataManager.inst.ailvs[tier].AI5Rate)
         {
             return 1.024f;
         }
-        else if (tRandom > DataManager.inst.ailvs[AI].AI5Rate && tRandom < DataManager.inst.ailvs[AI].AI6Rate)
+        else if (tRandom > DataManager.inst.ailvs[tier].AI5Rate && tRandom < DataManager.inst.ailvs[tier].AI6Rate)
         {
             return 1.022f;
         }
-        else if (tRandom > DataManager.inst.ailvs[AI].AI6Rate && tRandom < DataManager.inst.ailvs[AI].AI7Rate)
+        else if (tRandom > DataManager.inst.ailvs[tier].AI6Rate && tRandom < DataManager.inst.ailvs[tier].AI7Rate)
         {
             return 1.02f;
         }
-        else if (tRandom > DataManager.inst.ailvs[AI].AI7Rate && tRandom < DataManager.inst.ailvs[AI].AI8Rate)
+        else if (tRandom > DataManager.inst.ailvs[tier].AI7Rate && tRandom < DataManager.inst.ailvs[tier].AI8Rate)
         {
             return 1.01f;
         }
-        else if (tRandom > DataManager.inst.ailvs[AI].AI8Rate && tRandom < DataManager.inst.ailvs[AI].AI9Rate)
+        else if (tRandom > DataManager.inst.ailvs[tier].AI8Rate && tRandom < DataManager.inst.ailvs[tier].AI9Rate)
         {
             return 1.001f;
         }
@@ -795,9 +795,9 @@ public class GameObjectManager : MonoBehaviour
         {
             if (playerdata[i].isPlayer)
             {
-                int a = DataManager.inst.GetBuildScoreByIndex(index);
-                playerdata[i].score += a;
-                playerScr.AddScore(a);
+                int points = DataManager.inst.GetBuildScoreByIndex(index);
+                playerdata[i].score += points;
+                playerScr.AddScore(points);
                 if(playerdata[i].score >= GetScoreByLv(playerScr.lv))
                 {
                     return true;

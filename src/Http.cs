@@ -51,14 +51,14 @@ public class Http : MonoBehaviour {
 	/// </summary>
 	IEnumerator PostFun(string url, callback<string> cb, params KeyValuePair<string, string>[] postdata)
 	{
-			WWWForm w3f = new WWWForm();
+			WWWForm form = new WWWForm();
 			bool isNeedSaveHeader = false;
 			foreach (var k in postdata)
 			{
-				w3f.AddField(k.Key, k.Value);
+				form.AddField(k.Key, k.Value);
 
 			}
-			UnityWebRequest request = UnityWebRequest.Post(url, w3f);
+			UnityWebRequest request = UnityWebRequest.Post(url, form);
 
 			if (httpPostData.Header != null && httpPostData.Header.ContainsKey("Set-Cookie"))
 			{
